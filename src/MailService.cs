@@ -152,6 +152,9 @@ namespace Alpha.EnviaAumentosBrisatix
                                 htmlView.LinkedResources.Add(lr);
 
                                 msg.AlternateViews.Add(htmlView);
+                                // Mono manda una vista única sin Body como cuerpo simple y pierde la
+                                // imagen; con Body vacío arma el multipart. .NET ignora un Body vacío.
+                                msg.Body = string.Empty;
                             }
                             else
                             {
