@@ -162,8 +162,9 @@ namespace Alpha.EnviaAumentosBrisatix
                             }
 
                             // ConfigureAwait(false) lets the rest of the loop run off the UI
-                            // thread.
-                            await smtp.SendMailAsync(msg).ConfigureAwait(false);
+                            // thread. Send runs on the pool: Mono's SendMailAsync completes
+                            // before it frees the client, so the next recipient's send failed.
+                            await Task.Run(() => smtp.Send(msg)).ConfigureAwait(false);
 
                             results.Add(new SendResult
                             {
