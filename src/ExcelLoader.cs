@@ -206,57 +206,59 @@ namespace Alpha.EnviaAumentosBrisatix
         /// <param name="filePath">Ruta completa del archivo de salida (.xlsx).</param>
         public static void ExportarAExcel(DataGridView dgv, string filePath)
         {
-            var wb = new XLWorkbook();
-            var ws = wb.Worksheets.Add("Datos");
-
-            // Encabezados (solo columnas visibles)
-            int colOut = 1;
-            foreach (DataGridViewColumn col in dgv.Columns)
+            using (var wb = new XLWorkbook())
             {
-                if (!col.Visible) continue;
-                ws.Cell(1, colOut).Value = col.HeaderText;
-                ws.Cell(1, colOut).Style.Font.Bold = true;
-                colOut++;
-            }
+                var ws = wb.Worksheets.Add("Datos");
 
-            // Contenido
-            int rowOut = 2;
-            foreach (DataGridViewRow row in dgv.Rows)
-            {
-                if (row.IsNewRow) continue; // Omitir fila nueva del DataGridView
-
-                colOut = 1;
-                // Only visible columns are exported, in the same order as the headers, so colOut
-                // stays lined up with the header row.
+                // Encabezados (solo columnas visibles)
+                int colOut = 1;
                 foreach (DataGridViewColumn col in dgv.Columns)
                 {
                     if (!col.Visible) continue;
-
-                    // Cells are read by the column's Index, not by the output position, because
-                    // hidden columns are skipped in colOut but still take up an index.
-                    var val = row.Cells[col.Index].Value;
-                    var cell = ws.Cell(rowOut, colOut);
-
-                    // Dates, booleans and numbers keep their native Excel type; any other value,
-                    // including null, is written as text, with null becoming an empty string.
-                    if (val is DateTime dt) cell.Value = dt;
-                    else if (val is bool b) cell.Value = b;
-                    else if (val is double || val is float || val is decimal)
-                        cell.Value = Convert.ToDouble(val);
-                    else if (val is int || val is long || val is short)
-                        cell.Value = Convert.ToInt64(val);
-                    else cell.Value = val?.ToString() ?? string.Empty;
-
+                    ws.Cell(1, colOut).Value = col.HeaderText;
+                    ws.Cell(1, colOut).Style.Font.Bold = true;
                     colOut++;
                 }
-                rowOut++;
+
+                // Contenido
+                int rowOut = 2;
+                foreach (DataGridViewRow row in dgv.Rows)
+                {
+                    if (row.IsNewRow) continue; // Omitir fila nueva del DataGridView
+
+                    colOut = 1;
+                    // Only visible columns are exported, in the same order as the headers, so colOut
+                    // stays lined up with the header row.
+                    foreach (DataGridViewColumn col in dgv.Columns)
+                    {
+                        if (!col.Visible) continue;
+
+                        // Cells are read by the column's Index, not by the output position, because
+                        // hidden columns are skipped in colOut but still take up an index.
+                        var val = row.Cells[col.Index].Value;
+                        var cell = ws.Cell(rowOut, colOut);
+
+                        // Dates, booleans and numbers keep their native Excel type; any other value,
+                        // including null, is written as text, with null becoming an empty string.
+                        if (val is DateTime dt) cell.Value = dt;
+                        else if (val is bool b) cell.Value = b;
+                        else if (val is double || val is float || val is decimal)
+                            cell.Value = Convert.ToDouble(val);
+                        else if (val is int || val is long || val is short)
+                            cell.Value = Convert.ToInt64(val);
+                        else cell.Value = val?.ToString() ?? string.Empty;
+
+                        colOut++;
+                    }
+                    rowOut++;
+                }
+
+                // Ajuste de ancho de columnas
+                ws.Columns().AdjustToContents();
+
+                // Guardado
+                wb.SaveAs(filePath);
             }
-
-            // Ajuste de ancho de columnas
-            ws.Columns().AdjustToContents();
-
-            // Guardado
-            wb.SaveAs(filePath);
         }
     }
 }
