@@ -61,7 +61,7 @@ namespace Alpha.EnviaAumentosBrisatix
             {
                 results.Add(new SendResult
                 {
-                    ClienteNombre = cliente?.Nombre?? "(sin nombre)",
+                    ClienteNombre = cliente.Nombre?? "(sin nombre)",
                     Destinatario  = null,
                     Enviado       = false,
                     Error         = "Sin EmailsCobranza"
@@ -92,8 +92,7 @@ namespace Alpha.EnviaAumentosBrisatix
                 {
                     // Cancellation is checked only between recipients, so a send already in
                     // progress completes and earlier results are discarded when this throws.
-                    if (ct.IsCancellationRequested) 
-                        ct.ThrowIfCancellationRequested();
+                    ct.ThrowIfCancellationRequested();
 
                     try
                     {
@@ -278,7 +277,7 @@ namespace Alpha.EnviaAumentosBrisatix
             sb.AppendLine("</body>");
             sb.AppendLine("</html>");
 
-            return new Alpha.EnviaAumentosBrisatix.MailService.EmailContent
+            return new EmailContent
             {
                 Subject   = "Modificación de Abonos - " + c.Nombre,
                 HtmlBody  = sb.ToString()
