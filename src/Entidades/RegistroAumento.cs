@@ -1,7 +1,7 @@
 namespace Alpha.EnviaAumentosBrisatix.Entidades
 {
     /// <summary>
-    /// All fields are strings as read from the CSV; amounts and quantities still need parsing.
+    /// All fields are strings as read from the sheet; amounts and quantities still need parsing.
     /// </summary>
     public class RegistroAumento
     {
